@@ -10,6 +10,13 @@ namespace Com.Aldevia.Framework.Plugin.Util
         BIN
     }
 
+    /// <summary>
+    /// A request handed to IResponseCookieParser.
+    /// </summary>
+    public class HttpRequest
+    {
+    }
+
     public interface IResponseCookieParser
     {
         /// <summary>
