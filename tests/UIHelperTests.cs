@@ -178,10 +178,11 @@ namespace Tests
                 {
                     UIHelper.UpdateUI(f, note, new object[] { "at once" });
                     f.EndInvoke(UIHelper.UpdateUI(f, note, new object[] { "async" }, true));
+                    UIHelper.UpdateUI(f, args => UIHelper.UpdateUI(f, note, new object[] { "async from the UI thread" }, true));
                     value = UIHelper.UpdateUIWithReturn(f, args => (int)args[0] + 1, new object[] { 41 });
                 });
             });
-            Assert.Equal(new[] { "at once on the UI thread", "async on the UI thread" }, ran);
+            Assert.Equal(new[] { "at once on the UI thread", "async on the UI thread", "async from the UI thread on the UI thread" }, ran);
             Assert.Equal(42, value);
         }
 
@@ -196,6 +197,7 @@ namespace Tests
                 Assert.Null(UIHelper.UpdateUI(form, args => ran = true));
                 Assert.Null(UIHelper.UpdateUIWithReturn(form, args => ran = true));
                 UIHelper.ShowMessage("never", form);
+                Assert.False(UIHelper.ShowConfirmDlg("never", form));
             });
             Assert.False(ran);
             Assert.Empty(seen);
@@ -233,7 +235,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ForceGCKeepsTheGivenObjectFromFinalizing()
+        public void ForceGCFinalizesWhatNothingHoldsOnceTheCallReturns()
         {
             // Made on a thread that has ended, so that no stack holds them.
             Thread maker = new Thread(() =>
@@ -245,7 +247,7 @@ namespace Tests
             maker.Join();
             UIHelper.ForceGC();
             GC.WaitForPendingFinalizers();
-            Assert.Equal(new[] { "plain" }, Finalized.Names);
+            Assert.Equal(new[] { "kept", "plain" }, Finalized.Names.OrderBy(n => n));
         }
 
         [Fact]

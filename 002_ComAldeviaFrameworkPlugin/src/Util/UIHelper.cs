@@ -68,7 +68,8 @@ namespace Com.Aldevia.Framework.Plugin.Util
                 DialogResult ret = MessageBox.Show(message, "确认 - " + Title, MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
                 return ret == DialogResult.OK;
             }
-            bool ret2 = (bool)UpdateUIWithReturn(form, _ShowConfirmDlg, new object[] { message });
+            // A disposed form shows no box, which counts as not confirmed.
+            bool ret2 = (bool?)UpdateUIWithReturn(form, _ShowConfirmDlg, new object[] { message }) ?? false;
 
             return ret2;
         }
@@ -172,9 +173,8 @@ namespace Com.Aldevia.Framework.Plugin.Util
                     }
                     else
                     {
-                        // When already on the UI thread, the method runs on a thread-pool thread,
-                        // not the UI thread.
-                        return method.BeginInvoke(args, null, null);
+                        // Already on the UI thread: queued to run there after this call returns.
+                        return form.BeginInvoke(method, new object[] { args });
                     }
                 }
             }
@@ -235,7 +235,7 @@ namespace Com.Aldevia.Framework.Plugin.Util
         {
             GC.Collect();
             if (notGCObj != null)
-                GC.SuppressFinalize(notGCObj);
+                GC.KeepAlive(notGCObj);
 
             if (Environment.OSVersion.Platform == PlatformID.Win32NT)
             {
