@@ -135,17 +135,16 @@ namespace Com.Aldevia.TaobaoIndex.CustomField
             int s_len = s_ind.Length; int t_len = t_ind.Length;
             for (int i = 0; i < day; i++)
             {
-                // t_total accumulates the search series and s_total the trade series. The result
-                // is the trade average over the search average times 100; for example, 50 over 200
-                // gives 25.00.
-                t_total += s_ind[s_len - 1 - i]; s_total += t_ind[t_len - 1 - i];
+                // The result is the trade average over the search average times 100; for
+                // example, 50 over 200 gives 25.00.
+                s_total += s_ind[s_len - 1 - i]; t_total += t_ind[t_len - 1 - i];
             }
             double result = 0.0;
             // A zero search total leaves the result at 0.0.
-            if(t_total != 0)
+            if(s_total != 0)
             {
-                double s_avg = double.Parse((t_total / (day * 1.0)).ToString("0.00"));
-                double t_avg = double.Parse((s_total / (day * 1.0)).ToString("0.00"));
+                double s_avg = double.Parse((s_total / (day * 1.0)).ToString("0.00"));
+                double t_avg = double.Parse((t_total / (day * 1.0)).ToString("0.00"));
                 result = t_avg / s_avg * 100;
             }
             
