@@ -197,7 +197,6 @@ namespace Com.Aldevia.TaobaoIndex.CustomField
             if (str == null || str == "" || str == "0") return null;
             string[] sArr = str.Split(new char[] {','},StringSplitOptions.RemoveEmptyEntries);
             IDictionary<string, double> dict = new Dictionary<string, double>();
-            double index = 1;
             foreach (string v in sArr)
             {
                 int t_pos = v.IndexOf("(");
@@ -213,7 +212,6 @@ namespace Com.Aldevia.TaobaoIndex.CustomField
                     if (value.EndsWith("%")) value = value.Substring(0, value.Length - 1);
                 }
                 else return null;
-                index += 1;
                 // If a key appears twice, the later value overwrites the earlier one. A
                 // non-numeric value throws.
                 dict[key] = double.Parse(value);
