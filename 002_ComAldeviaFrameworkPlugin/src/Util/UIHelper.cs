@@ -69,9 +69,7 @@ namespace Com.Aldevia.Framework.Plugin.Util
                 return ret == DialogResult.OK;
             }
             // A disposed form shows no box, which counts as not confirmed.
-            bool ret2 = (bool?)UpdateUIWithReturn(form, _ShowConfirmDlg, new object[] { message }) ?? false;
-
-            return ret2;
+            return (bool?)UpdateUIWithReturn(form, _ShowConfirmDlg, new object[] { message }) ?? false;
         }
 
         private static object _ShowConfirmDlg(object[] args)
@@ -132,13 +130,14 @@ namespace Com.Aldevia.Framework.Plugin.Util
 
                 return saveFileDialog.FileName;
             }
-            // Resolves to the private object[] overload below, which re-enters with a null form.
-            return (string)UpdateUIWithReturn(f, OpenFileSaveDialog, new object[] { title, filter, overwritePrompt, restoreDir });
+            // Shows the dialog on the form's thread.
+            return (string)UpdateUIWithReturn(f, _OpenFileSaveDialog, new object[] { title, filter, overwritePrompt, restoreDir });
 
         }
 
-        private static string OpenFileSaveDialog(object[] args)
+        private static string _OpenFileSaveDialog(object[] args)
         {
+            // A null form forces the direct branch, so the call does not marshal again.
             return OpenFileSaveDialog(args[0] as string, args[1] as string,(bool)args[2] ,(bool)args[3],null);
         }
 
@@ -167,15 +166,9 @@ namespace Com.Aldevia.Framework.Plugin.Util
                 }
                 else
                 {
-                    if (form.InvokeRequired)
-                    {
-                        return form.BeginInvoke(method, new object[] { args });
-                    }
-                    else
-                    {
-                        // Already on the UI thread: queued to run there after this call returns.
-                        return form.BeginInvoke(method, new object[] { args });
-                    }
+                    // Queued on the form's thread; from that thread itself it runs after this call
+                    // returns.
+                    return form.BeginInvoke(method, new object[] { args });
                 }
             }
             catch (Exception ex)
